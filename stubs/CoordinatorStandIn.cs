@@ -50,7 +50,7 @@ namespace Symenex.Stubs {
         }
 
         private void Serve(object tcpClientObject) {
-            var binaryFormatter = new BinaryFormatter();
+            var binaryFormatter = new BinaryFormatter { Binder = new CoordinatorClient.CoordinatorMessageBinder() };
             using (var tcpClient = (TcpClient)tcpClientObject) {
                 try {
                     while (true) {

@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.Net.Sockets;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Symenex.Service.Coordinator {
@@ -13,7 +16,7 @@ namespace Symenex.Service.Coordinator {
         /// </summary>
         public const int Port = 47613;
 
-        private readonly BinaryFormatter _binaryFormatter = new BinaryFormatter();
+        private readonly BinaryFormatter _binaryFormatter = new BinaryFormatter { Binder = new CoordinatorMessageBinder() };
 
         private readonly TcpClient _tcpClient;
 
@@ -60,5 +63,18 @@ namespace Symenex.Service.Coordinator {
         }
 
         #endregion METHODS
+
+        /// <summary>
+        ///   Binds only the types of the coordinator's messages, so that no other type is created from the data read
+        /// </summary>
+        public class CoordinatorMessageBinder : SerializationBinder {
+            private static readonly Type[] _arrayMessageTypes = { typeof(List<string>), typeof(CoordinatorService.CoordinatorData), typeof(CoordinatorService.Application), typeof(CoordinatorService.Operation) };
+
+            public override Type BindToType(string assemblyName, string typeName) {
+                foreach (var messageType in _arrayMessageTypes)
+                    if (messageType.FullName == typeName) return messageType;
+                throw new SerializationException("Not a type of the coordinator's messages: " + typeName);
+            }
+        }
     }
 }
