@@ -159,12 +159,12 @@ namespace Symenex.IQ.RemoteControl {
             var returnValue = new SortedList();
 
             var xmlRibbon = GetRibbonXml();
-            const string stringNodeName = "Control";
-            GetPaneIdsAndCaptions(xmlRibbon, stringNodeName, returnValue);
+            const string stringNodeNameControl = "Control";
+            GetPaneIdsAndCaptions(xmlRibbon, stringNodeNameControl, returnValue);
 
             // Get dynamic panes
-            const string stringNodeName1 = "Pane";
-            GetPaneIdsAndCaptions(xmlRibbon, stringNodeName1, returnValue);
+            const string stringNodeNamePane = "Pane";
+            GetPaneIdsAndCaptions(xmlRibbon, stringNodeNamePane, returnValue);
             return returnValue;
         }
 
