@@ -249,7 +249,7 @@ namespace Symenex.IQ.RemoteControl {
             if (listParameters != null && listParameters.Count > 0) {
                 coordinatorData.Data.AddRange(listParameters);
             }
-            var coordinatorClient = new Symenex.Service.Coordinator.CoordinatorClient();
+            var coordinatorClient = new CoordinatorClient();
             coordinatorClient.Subscribe(symenexApplication, symenexOperation);
 
             coordinatorClient.SendCoordinatorEvent(ref coordinatorData);
